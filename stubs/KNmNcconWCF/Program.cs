@@ -63,8 +63,8 @@ namespace KNmNcconWCF
                 replies["pDataOUT"] = refused ? null : new object[] { user };
                 replies["pStError"] = refused ? "El usuario es obligatorio" : "";
             }
-            else if (user == null)
-                throw new FaultException("La sesion no ha ingresado: llame ProgramLogin antes de " + method.Name);
+            else if (user == null) // Mono sends no reply for a FaultException thrown here, so the fault is written as the reply
+                return Message.CreateMessage(request.Version, MessageFault.CreateFault(new FaultCode("Sender"), "La sesion no ha ingresado: llame ProgramLogin antes de " + method.Name), "http://www.w3.org/2005/08/addressing/soap/fault");
             if (method.Name == "AsignaEmpresa")
                 company = ((object[])values["pDataIN"])[0];
             if (method.Name == "AS_ApplyUpdates")
