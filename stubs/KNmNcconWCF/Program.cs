@@ -78,12 +78,12 @@ namespace KNmNcconWCF
                 replies[result] = Join(answer);
             if (method.ReturnType == typeof(void) && !parts.Any(p => p.ParameterType.IsByRef))
                 Console.WriteLine(Join(answer));
-            return Reply(method, answer, replies);
+            return Reply(request.Version, method, answer, replies);
         }
 
         // Writes <{Method}Response> with <{Method}Result> and each out and ref part: a given reply, else the answer,
         // its length for an int, "" for a string and the server's now for a date.
-        static Message Reply(MethodInfo method, object[] answer, Dictionary<string, object> replies)
+        static Message Reply(MessageVersion version, MethodInfo method, object[] answer, Dictionary<string, object> replies)
         {
             var body = new StringBuilder();
             using (XmlWriter writer = XmlWriter.Create(body, new XmlWriterSettings { OmitXmlDeclaration = true }))
@@ -101,7 +101,7 @@ namespace KNmNcconWCF
                 }
                 writer.WriteEndElement();
             }
-            return Message.CreateMessage(OperationContext.Current.IncomingMessageVersion, method.GetCustomAttribute<OperationContractAttribute>().ReplyAction, XmlReader.Create(new StringReader(body.ToString())));
+            return Message.CreateMessage(version, method.GetCustomAttribute<OperationContractAttribute>().ReplyAction, XmlReader.Create(new StringReader(body.ToString())));
         }
     }
 
