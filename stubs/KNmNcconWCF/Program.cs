@@ -109,10 +109,11 @@ namespace KNmNcconWCF
     {
         public static void Main(string[] args)
         {
+            string address = "net.tcp://localhost:" + args[0] + "/KNmNcconWCF";
             var host = new ServiceHost(typeof(AppServer));
-            host.AddServiceEndpoint(typeof(IKNmNcconWCFMessage), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + args[0] + "/KNmNcconWCF");
+            host.AddServiceEndpoint(typeof(IKNmNcconWCFMessage), new NetTcpBinding(SecurityMode.None), address);
             host.Open();
-            Console.WriteLine("KNmNcconWCF stand-in listening at net.tcp://localhost:" + args[0] + "/KNmNcconWCF");
+            Console.WriteLine("KNmNcconWCF stand-in listening at " + address);
             Console.ReadLine();
             host.Close();
         }
