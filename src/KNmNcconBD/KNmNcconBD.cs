@@ -9,7 +9,7 @@ namespace KNmNcconBD
     [Guid("99B03DD8-4ACF-4462-8866-2B7243789273"), ComVisible(true)]
     public interface IKNmNccon
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out Object pDataOUT);    //Ejecuta un metodo
         DateTime BuscarFechaServidor();
@@ -30,12 +30,12 @@ namespace KNmNcconBD
         private object g_data_out;
         private string g_Txterror;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
             if( this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
         }
@@ -381,10 +381,10 @@ namespace KNmNcconBD
             catch (Exception e) { throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + e.Message); }
         }
 
-        public void Set_Appserver(string valueA, string valueB) {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            com = new ServiceWrapper<IKNmNcconWCF>(valueA, valueB).Channel;
+        public void Set_Appserver(string host, string port) {
+            g_host = host;
+            g_port = port;
+            com = new ServiceWrapper<IKNmNcconWCF>(host, port).Channel;
         }
 
 
