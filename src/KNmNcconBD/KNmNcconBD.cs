@@ -354,8 +354,8 @@ namespace KNmNcconBD
                 object[] pDatIn;
                 pDatIn = (object[])pDataIn;
                 Object[] pDatOut;
-                Object Resultado = (object)com.AsignarDatosInc(pDatIn, out pDatOut);
-                pDataOut = pDatOut as object[];
+                Object Resultado = com.AsignarDatosInc(pDatIn, out pDatOut);
+                pDataOut = pDatOut;
                 return Resultado;
             }
             catch (FaultException e) { throw new System.Runtime.InteropServices.COMException(e.Message); }
@@ -371,8 +371,8 @@ namespace KNmNcconBD
                 object[] pDatIn;
                 pDatIn = (object[])pDataIn;
                 Object[] pDatOut;
-                Object Resultado = (object)com.AbrirQryNmNccon(pDatIn, out pDatOut);
-                pDataOut = pDatOut as object[];
+                Object Resultado = com.AbrirQryNmNccon(pDatIn, out pDatOut);
+                pDataOut = pDatOut;
                 return Resultado;
             }
             catch (FaultException e) { throw new System.Runtime.InteropServices.COMException(e.Message); }
