@@ -108,23 +108,23 @@ namespace KNmNcconBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] lastData;
+            object[] arpData;
             if (Data is System.DBNull)
             {
-                lastData = new System.Object[1];
-                lastData[0] = "";
+                arpData = new System.Object[1];
+                arpData[0] = "";
 
             }
             else
-            { lastData = (object[])Data; }
+            { arpData = (object[])Data; }
 
             try
-            { return com.AS_DataRequest(ProviderName, lastData); }
+            { return com.AS_DataRequest(ProviderName, arpData); }
             catch (FaultException e) { throw new System.Runtime.InteropServices.COMException(e.Message); }
             catch (CommunicationException e)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, lastData);
+                return com.AS_DataRequest(ProviderName, arpData);
             }
             catch (TimeoutException e)
             {
@@ -281,9 +281,9 @@ namespace KNmNcconBD
             {
 
                 object[] ArrProg = (object[])pArrPrograma;
-                object[] pDataOU;
-                com.BuscarPathProgramaArreglo(ArrProg, pStParams, pStTipUsua, pStCodUsua, out pDataOU);
-                pDataOUT = pDataOU;
+                object[] pDatOut;
+                com.BuscarPathProgramaArreglo(ArrProg, pStParams, pStTipUsua, pStCodUsua, out pDatOut);
+                pDataOUT = pDatOut;
             }
             catch (FaultException e) { throw new System.Runtime.InteropServices.COMException(e.Message); }
             catch (CommunicationException e) { throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + Message); }
